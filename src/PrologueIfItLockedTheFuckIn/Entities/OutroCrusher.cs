@@ -55,8 +55,8 @@ public class OutroCrusher : Solid {
         } while (time < 1f);
         Level level = SceneAs<Level>();
         for (int i = 0; i <= base.Width; i += 4) {
-            level.ParticlesFG.Emit(FallingBlock.P_FallDustA, 1, new Vector2(X + i, Bottom), Vector2.One * 4f, (float)Math.PI / -2f);
-            level.ParticlesFG.Emit(FallingBlock.P_LandDust, 1, new Vector2(X + i, Bottom), Vector2.One * 4f, (i < base.Width / 2f) ? 3.1415927f : 0f);
+            level.ParticlesFG.Emit(FallingBlock.P_FallDustA, 1, new Vector2(X + i, Bottom), Vector2.One * 4f, -MathHelper.PiOver2);
+            level.ParticlesFG.Emit(FallingBlock.P_LandDust, 1, new Vector2(X + i, Bottom), Vector2.One * 4f, (i < base.Width / 2f) ? MathHelper.Pi : 0f);
         }
         Audio.Play("event:/game/00_prologue/fallblock_first_impact", Position);
         level.Shake();
