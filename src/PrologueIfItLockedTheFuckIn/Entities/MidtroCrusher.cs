@@ -54,8 +54,7 @@ public class MidtroCrusher : Solid {
         float time = 0f;
         do {
             time = Calc.Approach(time, 1f, Engine.DeltaTime);
-            Vector2 posi = new Vector2(MathHelper.Lerp(mid.X - 320f - base.Width / 2f, mid.X + 320f + base.Width / 2f, Ease.QuadIn(time)), mid.Y);
-            this.MoveTo(posi);
+            this.MoveTo(new Vector2(MathHelper.Lerp(mid.X - 320f - base.Width / 2f, mid.X + 320f + base.Width / 2f, Ease.QuadIn(time)), mid.Y));
             if (time > 0.5f) {
                 shakingSfx.Param("release", 1f);
             }
