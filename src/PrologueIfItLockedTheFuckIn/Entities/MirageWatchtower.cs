@@ -1,7 +1,6 @@
 using Celeste.Mod.Entities;
 using Microsoft.Xna.Framework;
 using Monocle;
-using MonoMod;
 
 namespace Celeste.Mod.PrologueIfItLockedTheFuckIn.Entities;
 

@@ -1,9 +1,6 @@
 using Celeste.Mod.Entities;
 using Microsoft.Xna.Framework;
 using Monocle;
-using MonoMod;
-using System;
-using System.Collections;
 using System.Linq;
 
 namespace Celeste.Mod.PrologueIfItLockedTheFuckIn.Entities;
