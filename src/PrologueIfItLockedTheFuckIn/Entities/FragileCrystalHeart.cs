@@ -23,7 +23,7 @@ public class FragileCrystalHeart : HeartGem {
             ((Level)Scene).Displacement.AddBurst(Position, 0.35f, 8f, 48f, 0.25f);
         };
         Add(ShakeWiggler = Wiggler.Create(0.7f, 4f, f => {
-            sprite.Position = Calc.AngleToVector(Calc.NextAngle(Calc.Random), Calc.NextFloat(Calc.Random, f * 6f));
+            sprite.Position = Calc.AngleToVector(Calc.Random.NextAngle(), Calc.Random.NextFloat(f * 6f));
         }));
     }
     private void OnPlayer(Player player) {

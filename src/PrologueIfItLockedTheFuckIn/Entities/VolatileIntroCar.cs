@@ -38,7 +38,7 @@ public class VolatileIntroCar : IntroCar {
             level.Shake();
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             for (float angle = 0f; angle < MathHelper.TwoPi; angle += 0.09424778f) {
-                Vector2 position = base.Center + Calc.AngleToVector(angle + Calc.Range(Calc.Random, -0.034906585f, 0.034906585f), Calc.Range(Calc.Random, 12, 18));
+                Vector2 position = base.Center + Calc.AngleToVector(angle + Calc.Random.Range(-0.034906585f, 0.034906585f), Calc.Random.Range(12, 18));
                 level.Particles.Emit(Seeker.P_Regen, position, angle);
             }
             RemoveSelf();
